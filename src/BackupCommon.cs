@@ -318,10 +318,7 @@ namespace BackUpRestoreAccessor
 
             PackageResult second_behave = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
 
-            // This caption repeats the factory-area text though the method restores from the user
-            // area, so log entries for both restores look alike and are told apart only by address
-            // and data.
-            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "从工厂区还原", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
+            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "从应用区还原", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
 
             // 开始执行
             package.DataThree = new byte[1] { 0x07 };
@@ -330,7 +327,7 @@ namespace BackUpRestoreAccessor
             package.AfterTimeout = 500;
             second_behave = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
 
-            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "从工厂区还原", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
+            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "从应用区还原", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
 
             result = IsSuccess(equipments[0]);
             return result;

@@ -90,6 +90,29 @@ namespace BackUpRestoreAccessor.Tests
         }
 
         [Fact]
+        public void EachRestoreLogsItsOwnArea()
+        {
+            first.Set(0x0200019BU, 90);
+            TextWriter console = Console.Out;
+            StringWriter userLog = new StringWriter();
+            StringWriter factoryLog = new StringWriter();
+            try
+            {
+                Console.SetOut(userLog);
+                commands.RestoreFromUser(cards);
+                Console.SetOut(factoryLog);
+                commands.RestoreFromFactory(cards);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("从应用区还原", userLog.ToString());
+            Assert.DoesNotContain("从工厂区还原", userLog.ToString());
+            Assert.Contains("从工厂区还原", factoryLog.ToString());
+        }
+
+        [Fact]
         public void IsHasBackupDataReadsTheFlag()
         {
             first.Set(0x0200019BU, 90);
