@@ -13,7 +13,8 @@ namespace ScanBoardAccessor
         /// <summary>
         /// Writes the package's DataThree at its ScanboardAddr to every card in the list, each card
         /// given the package's Timeout to answer. A broadcast reaches the same cards as card by card
-        /// sending. Success only when every card took it.
+        /// sending. Success only when every card took it. The program passes isAsync false; neither
+        /// it nor the call's timeout changes what is sent.
         /// </summary>
         public PackageResult SendData(PackageRequestV3 package, bool isAsync, List<AbstractEquipment> equipments, bool isBroadcast, int timeout, bool isSingleCardBroadcast)
         {
