@@ -22,6 +22,7 @@ namespace Example
             SimulatedCard second = new SimulatedCard();
             first.Set(0x0200022EU, 0x08);
             first.Set(0x020004CEU, 90);
+            second.Set(0x020004CEU, 90);
             List<AbstractEquipment> cards = new List<AbstractEquipment>() { first, second };
             SelectedEquipmentManager selection = NormalSingleton<SelectedEquipmentManager>.Instance;
             selection.SelectedEquipmentConnectionMode = EquipmentConnectionMode.MasterSlaveWireLessSynOrEtherNet;

@@ -165,6 +165,7 @@ namespace BackUpRestoreAccessor
             PackageResult second_behave = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
 
             Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "备份数据到工厂区", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr, package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
+            bool sent = second_behave == PackageResult.Success;
 
             // 开始执行备份到工厂区
             package.DataThree = new byte[1] { 0xAA };
@@ -175,10 +176,8 @@ namespace BackUpRestoreAccessor
 
             Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "备份数据到工厂区", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
 
-            // Success is judged only by reading the status flag from the first card in the list;
-            // other cards in the same call are not read back, and the results of the two SendData
-            // calls are only logged.
-            result = IsSuccess(equipments[0]);
+            // Success needs both packets taken by every card and every card's status flag at 90.
+            result = sent && second_behave == PackageResult.Success && equipments.All(IsSuccess);
             return result;
         }
 
@@ -199,6 +198,7 @@ namespace BackUpRestoreAccessor
             PackageResult second_behave = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
 
             Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "备份数据到应用区", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
+            bool sent = second_behave == PackageResult.Success;
 
             // 开始执行备份到应用区
             package.DataThree = new byte[1] { 0x00 };
@@ -209,7 +209,7 @@ namespace BackUpRestoreAccessor
 
             Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "备份数据到应用区", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr, package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
 
-            result = IsSuccess(equipments[0]);
+            result = sent && second_behave == PackageResult.Success && equipments.All(IsSuccess);
             return result;
         }
 
@@ -287,6 +287,7 @@ namespace BackUpRestoreAccessor
             PackageResult second_behave = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
 
             Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "从工厂区还原", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
+            bool sent = second_behave == PackageResult.Success;
 
             // 开始执行
             package.DataThree = new byte[1] { 0x06 };
@@ -297,7 +298,7 @@ namespace BackUpRestoreAccessor
 
             Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "从工厂区还原", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
 
-            result = IsSuccess(equipments[0]);
+            result = sent && second_behave == PackageResult.Success && equipments.All(IsSuccess);
             return result;
         }
 
@@ -319,6 +320,7 @@ namespace BackUpRestoreAccessor
             PackageResult second_behave = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
 
             Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "从应用区还原", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
+            bool sent = second_behave == PackageResult.Success;
 
             // 开始执行
             package.DataThree = new byte[1] { 0x07 };
@@ -329,7 +331,7 @@ namespace BackUpRestoreAccessor
 
             Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "从应用区还原", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
 
-            result = IsSuccess(equipments[0]);
+            result = sent && second_behave == PackageResult.Success && equipments.All(IsSuccess);
             return result;
         }
 

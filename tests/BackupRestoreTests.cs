@@ -23,7 +23,7 @@ namespace BackUpRestoreAccessor.Tests
         private readonly IBackupRestore commands;
 
         /// <summary>
-        /// Selects both cards in a master-slave wireless mode; the first reports the operation done.
+        /// Selects both cards in a master-slave wireless mode; both report the operation done.
         /// </summary>
         public BackupRestoreTests()
         {
@@ -31,6 +31,7 @@ namespace BackUpRestoreAccessor.Tests
             Select(EquipmentConnectionMode.MasterSlaveWireLessAsynOrEtherNet);
             commands = BackupCommon.Instance.BackupRestore;
             first.Set(0x020004CEU, 90);
+            second.Set(0x020004CEU, 90);
         }
 
         private void Select(EquipmentConnectionMode mode)
@@ -153,6 +154,17 @@ namespace BackUpRestoreAccessor.Tests
             Assert.False(commands.RestoreFromUser(cards));
             Assert.False(commands.IsHasBackupData(first));
             Assert.False(commands.IsSupportBackup(first));
+        }
+
+        [Fact]
+        public void EveryWriteJobFailsWhenAnotherCardIsNotDone()
+        {
+            first.Set(0x0200019BU, 90);
+            second.Set(0x020004CEU, 91);
+            Assert.False(commands.BackupToFactory(cards));
+            Assert.False(commands.BackupToUser(cards));
+            Assert.False(commands.RestoreFromFactory(cards));
+            Assert.False(commands.RestoreFromUser(cards));
         }
 
         [Fact]
