@@ -162,22 +162,22 @@ namespace BackUpRestoreAccessor
             package.Timeout = 12000;
             package.AfterTimeout = 1000;
 
-            PackageResult second_behave = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
+            PackageResult send_result = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
 
-            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "备份数据到工厂区", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr, package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
-            bool sent = second_behave == PackageResult.Success;
+            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "备份数据到工厂区", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr, package.DataThree[0], send_result == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
+            bool sent = send_result == PackageResult.Success;
 
             // 开始执行备份到工厂区
             package.DataThree = new byte[1] { 0xAA };
             package.ScanboardAddr = 0x010000A8U;
             package.Timeout = 15000;
             package.AfterTimeout = 1000;
-            second_behave = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
+            send_result = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
 
-            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "备份数据到工厂区", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
+            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "备份数据到工厂区", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], send_result == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
 
             // Success needs both packets taken by every card and every card's status flag at 90.
-            result = sent && second_behave == PackageResult.Success && equipments.All(IsSuccess);
+            result = sent && send_result == PackageResult.Success && equipments.All(IsSuccess);
             return result;
         }
 
@@ -195,21 +195,21 @@ namespace BackUpRestoreAccessor
             package.Timeout = 21000;
             package.AfterTimeout = 1000;
 
-            PackageResult second_behave = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
+            PackageResult send_result = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
 
-            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "备份数据到应用区", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
-            bool sent = second_behave == PackageResult.Success;
+            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "备份数据到应用区", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], send_result == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
+            bool sent = send_result == PackageResult.Success;
 
             // 开始执行备份到应用区
             package.DataThree = new byte[1] { 0x00 };
             package.ScanboardAddr = 0x010000A8U;
             package.Timeout = 15000;
             package.AfterTimeout = 1000;
-            second_behave = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
+            send_result = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
 
-            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "备份数据到应用区", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr, package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
+            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "备份数据到应用区", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr, package.DataThree[0], send_result == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
 
-            result = sent && second_behave == PackageResult.Success && equipments.All(IsSuccess);
+            result = sent && send_result == PackageResult.Success && equipments.All(IsSuccess);
             return result;
         }
 
@@ -284,21 +284,21 @@ namespace BackUpRestoreAccessor
             package.Timeout = 21000;
             package.AfterTimeout = 1000;
 
-            PackageResult second_behave = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
+            PackageResult send_result = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
 
-            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "从工厂区还原", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
-            bool sent = second_behave == PackageResult.Success;
+            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "从工厂区还原", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], send_result == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
+            bool sent = send_result == PackageResult.Success;
 
             // 开始执行
             package.DataThree = new byte[1] { 0x06 };
             package.ScanboardAddr = 0x01000006U;
             package.Timeout = 5000;
             package.AfterTimeout = 500;
-            second_behave = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
+            send_result = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
 
-            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "从工厂区还原", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
+            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "从工厂区还原", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], send_result == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
 
-            result = sent && second_behave == PackageResult.Success && equipments.All(IsSuccess);
+            result = sent && send_result == PackageResult.Success && equipments.All(IsSuccess);
             return result;
         }
 
@@ -317,21 +317,21 @@ namespace BackUpRestoreAccessor
             package.Timeout = 12000;
             package.AfterTimeout = 1000;
 
-            PackageResult second_behave = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
+            PackageResult send_result = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
 
-            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "从应用区还原", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
-            bool sent = second_behave == PackageResult.Success;
+            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "从应用区还原", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], send_result == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
+            bool sent = send_result == PackageResult.Success;
 
             // 开始执行
             package.DataThree = new byte[1] { 0x07 };
             package.ScanboardAddr = 0x01000006U;
             package.Timeout = 5000;
             package.AfterTimeout = 500;
-            second_behave = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
+            send_result = ScanBoardAccessor.SendScanBoardParameters.Instance.Accessor.SendData(package, false, equipments, is_cardboardcast, 30000, NormalSingleton<SelectedEquipmentManager>.Instance.IsSingleCardBoardCast);
 
-            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "从应用区还原", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], second_behave == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
+            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "从应用区还原", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr,  package.DataThree[0], send_result == PackageResult.Success), ErrLevel = Common.Log.ErrLevel.Info });
 
-            result = sent && second_behave == PackageResult.Success && equipments.All(IsSuccess);
+            result = sent && send_result == PackageResult.Success && equipments.All(IsSuccess);
             return result;
         }
 
