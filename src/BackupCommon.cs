@@ -352,10 +352,7 @@ namespace BackUpRestoreAccessor
                 return false;
             }
 
-            // The logged address here is the int literal rather than package.ScanboardAddr, so the
-            // log shows the same value either way; the operation counts as complete only when the
-            // flag byte equals 90.
-            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "操作完成状态标志", Content = string.Format("addr={0}|data={1}|{2}", 0x020004CE, result.Data[0], result.Data[0] == 90), ErrLevel = Common.Log.ErrLevel.Info });
+            Common.Log.LogHelper.WriteLog(new Common.Log.MsgInfo() { Caption = "操作完成状态标志", Content = string.Format("addr={0}|data={1}|{2}", package.ScanboardAddr, result.Data[0], result.Data[0] == 90), ErrLevel = Common.Log.ErrLevel.Info });
 
             return result.Data[0] == 90;
         }
