@@ -89,7 +89,7 @@ namespace BackUpRestoreAccessor
         }
         #endregion
 
-        #region 静态only
+        #region 静态只读
         /// <summary>
         /// 线程锁
         /// </summary>
